@@ -16,7 +16,7 @@
 
 extern char **environ;
 
-struct item { unsigned id, flags; char *text; };
+struct item { unsigned id; char *text; };
 struct menu { int count; struct item *items; };
 
 static void *handles[65536];
@@ -125,7 +125,6 @@ int InsertMenu(unsigned hMenu, unsigned wPosition, unsigned wFlags, unsigned wID
 		wPosition = menu->count;
 	memmove(items + wPosition + 1, items + wPosition, (menu->count - wPosition) * sizeof *items);
 	items[wPosition].id = wIDNewItem;
-	items[wPosition].flags = wFlags;
 	items[wPosition].text = strdup(wFlags & MF_SEPARATOR || !lpNewItem ? "" : lpNewItem);
 	menu->count++;
 	return 1;
