@@ -195,8 +195,12 @@ namespace ContextExtend
 		{
 			try 
 			{
-				// lpVerb is the selected command
-				m_shellMenuContextItems[pici.lpVerb & 0xFFFF].Run(ref pici);
+				// lpVerb is the selected command; with its high word set it is the address of a verb
+				// string, which names none of these commands
+				if ((pici.lpVerb >> 16) == 0)
+				{
+					m_shellMenuContextItems[pici.lpVerb & 0xFFFF].Run(ref pici);
+				}
 			} 
 			catch 
 			{
