@@ -23,11 +23,11 @@ namespace ContextExtend
 		{
 			// An existing handler key means Explorer may still hold the previous assembly, so
 			// Explorer is restarted before registering again.
-			RegistryKey someKey = Registry.ClassesRoot.OpenSubKey(@"*\shellex\ContextMenuHandlers\ContextExtend");
+			RegistryKey handlerKey = Registry.ClassesRoot.OpenSubKey(@"*\shellex\ContextMenuHandlers\ContextExtend");
 
-			if (someKey != null)
+			if (handlerKey != null)
 			{
-				someKey.Close();
+				handlerKey.Close();
 				if (MessageBox.Show("\r\nA previous installation has been detected.\r\n\r\nAs this program is tied to window's file explorer, you'll have to restart this process.\r\n\r\nIt's totally harmless, the only side effect being that all your\r\ncurrently opened File explorer windows will be closed.\r\n\r\nPress OK so as to restart explorer and resume this installation.","ContextExtend - Important notice",MessageBoxButtons.OKCancel)==DialogResult.OK)
 				{
 					Process explorer = Process.GetProcessesByName("explorer")[0];
