@@ -237,7 +237,7 @@ namespace Win32
 	{
 		// IDataObject itself
 		[PreserveSig] 
-		int GetData(ref FORMATETC a, ref STGMEDIUM b); 
+		int GetData(ref FORMATETC format, ref STGMEDIUM medium); 
 		[PreserveSig] 
 		void GetDataHere(int a, ref STGMEDIUM b); 
 		[PreserveSig] 
